@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Hides its own GameObject, for calls such as animation events.
+/// </summary>
+public class StarDisable : MonoBehaviour
+{
+	public void StarDeactive()
+	{
+		base.gameObject.SetActive(value: false);
+	}
+}
