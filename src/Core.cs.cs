@@ -265,6 +265,7 @@ public class Core : MonoBehaviour
         UpdateScores();
 
         SaveManager.GetInstance().SM_setSongsData();
+        SaveManager.GetInstance().SM_setTotalScore(StaticUserData.total_score);
     }
 
     public void IntersistentShowAtWait()

@@ -6,6 +6,7 @@ public class NotificationsManager : MonoBehaviour
 {
 	private static NotificationsManager instance;
     public Texture2D bigPicture;
+    public string server_url = "http://203.0.113.10:8080";
 	private int LastNotificationId;
 
 	public static NotificationsManager GetInstance(){
@@ -120,7 +121,7 @@ public class NotificationsManager : MonoBehaviour
 
 
 	public void SendQueryToServer(string _url){
-		string url = "http://203.0.113.10:8080";
+		string url = server_url;
 		url += _url;
 		StartCoroutine(SendQuery(url));	
 	}

@@ -62,6 +62,7 @@ public class SoundController : MonoBehaviour
 	private void Awake()
 	{
 		instance = this;
+		AudioListener.volume = PlayerPrefs.GetFloat("AudioVolume", 1f);
 		// Note ids are only registered once AudioCenter exists, so notes played before then hit
 		// the catch below and stay silent.
 		StartCoroutine(LoadPluginSound());

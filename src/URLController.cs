@@ -25,9 +25,9 @@ public class URLController : MonoBehaviour
 	[HideInInspector]
 	public List<BunnerData> listBunnerDatas = new List<BunnerData>();
 
-	private string url_instruction = "http://game-data.example/ArcadeTapTapBunnerInstruction_";
+	public string url_instruction = "http://game-data.example/ArcadeTapTapBunnerInstruction_";
 
-	private string url_team_name = "http://game-data.example/ArcadeTapTapName_";
+	public string url_team_name = "http://game-data.example/ArcadeTapTapName_";
 
 	public string application_id;
 
