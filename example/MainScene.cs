@@ -27,14 +27,13 @@ public class MainScene
     public Text fps;
     public readonly Dictionary<string, (GameObject button, Action press)> buttons = new Dictionary<string, (GameObject, Action)>();
 
-    /// <summary>Builds the scene and wakes it. promoUrl and serverUrl point the game's servers at this machine.</summary>
+    /// <summary>Builds the scene and wakes it, before its first frame. promoUrl and serverUrl point the game's servers at this machine.</summary>
     public static MainScene Load(string prefsFile, string promoUrl = "http://127.0.0.1:8000/", string serverUrl = "http://127.0.0.1:8000")
     {
         Host.NewScene(prefsFile);
         var s = new MainScene();
         s.Build(promoUrl, serverUrl);
         Host.EndScene();
-        Host.Frame();
         return s;
     }
 

@@ -7,6 +7,7 @@ using UnityEngine;
 
 string prefs = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "playerprefs.json");
 MainScene scene = MainScene.Load(prefs);
+Host.Frame();
 Console.WriteLine("commands: look, wait S, tap X Y, hold X Y, release, back, play N, retry, menu, buy N, removeads, share, like, moregames, sound, banner");
 string line;
 while (!Host.quit && (line = Console.ReadLine()) != null)

@@ -27,12 +27,13 @@ public abstract class GameTest : IDisposable
         Load();
     }
 
-    /// <summary>Starts the game, or restarts it with the saved data kept.</summary>
-    protected void Load(string promoUrl = Nowhere, string serverUrl = Nowhere)
+    /// <summary>Starts the game and runs its first frame, or restarts it with the saved data kept.</summary>
+    protected void Load(string promoUrl = Nowhere, string serverUrl = Nowhere, bool firstFrame = true)
     {
         StaticUserData.score = 0;
         output.GetStringBuilder().Clear();
         scene = MainScene.Load(prefs, promoUrl, serverUrl);
+        if (firstFrame) Host.Frame();
     }
 
     public void Dispose()

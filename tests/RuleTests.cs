@@ -10,6 +10,32 @@ public class RuleTests : GameTest
     static string[] Second(Note n) => n.listSecondNotes.Select(s => s.note).ToArray();
 
     [Fact]
+    public void FramesRunScriptsWhenUnityWould()
+    {
+        Load(firstFrame: false);
+        // Awake when the scene is built, Start in the first frame
+        Assert.Same(core, Core.GetInstance());
+        Assert.Equal("", core.total_score_GUI.text);
+        Host.Frame();
+        Assert.Equal("0", core.total_score_GUI.text);
+        // FPSCounter's coroutine waits half a second from its Start
+        Host.Run(29 / 60f);
+        Assert.Equal("", scene.fps.text);
+        Host.Run(2 / 60f);
+        Assert.Equal("60 fps", scene.fps.text);
+        // Core's Update darkens the fader 3 a second
+        scene.Press("play 0");
+        Assert.Equal(0.05f, core.sp_fader.color.a, 3);
+        Host.Run(1);
+        // PlayMap invokes WaitToGameOver 2 s after the miss
+        Miss();
+        Host.Run(118 / 60f);
+        Assert.False(core.mc_GameOver_GUI.gameObject.activeSelf);
+        Host.Run(2 / 60f);
+        Assert.True(core.mc_GameOver_GUI.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void GetSongCountsSlotsInEachHand()
     {
         Dictionary<int, VerseOf> song = SongController.GetSong(0);
