@@ -7,10 +7,10 @@ using System.Net.Http;
 
 namespace UnityEngine
 {
+    /// <summary>Orthographic, looking along +z.</summary>
     public class Camera : Behaviour
     {
         public static Camera main;
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public Camera() { if (main == null) main = this; }

@@ -92,7 +92,6 @@ namespace UnityEngine
         public GameObject gameObject;
         internal bool awoken, started;
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public bool CompareTag(string t) => gameObject.CompareTag(t);
     }
