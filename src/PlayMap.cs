@@ -304,15 +304,13 @@ public class PlayMap : MonoBehaviour {
 			last_pos_in_song = 0;
 			last_pos_in_vert++;
 		}
-		// Once the song wraps around, this call spawns no tile. The next call starts again from
-		// verse 0 in endless mode.
+		// Once the song wraps around, this same call starts again from verse 0 in endless mode.
 		if(last_pos_in_vert == listSongNotes.Count)//если песня закончилась, начать играть заново
 		{
 			last_pos_in_vert = 0;
 			last_pos_in_song = 0;
 			isArcadaMode = true;
 			Invoke("EndlessEnable", 4f);
-			return;
 		}
 
 		baseBeats = listSongNotes[last_pos_in_vert].baseBeats;

@@ -131,6 +131,7 @@ public class JobTests : GameTest
         Play(0);
         Assert.True(PlayUntil(() => map.isArcadaMode));
         Assert.True(PlayUntil(() => core.endless.activeSelf, 6));
+        Assert.Equal(10, map.listNodesInWork.Count);
         Assert.True(PlayUntil(() => !core.endless.activeSelf, 1.2f));
         float speed = core.mc_MoveCamera.GEtSpeedBeats();
         Assert.True(PlayUntil(() => core.mc_MoveCamera.GEtSpeedBeats() > speed, 5));
