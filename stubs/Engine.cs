@@ -124,6 +124,11 @@ namespace UnityEngine
         {
             Host.invokes.Add((this, methodName, Time.time + time));
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            Host.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+        }
     }
 
     public class Transform : Component
@@ -187,7 +192,6 @@ namespace UnityEngine
             Camera.main = null;
             AudioListener.volume = 1f;
             PlayerPrefs.Load(prefsFile);
-            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             quit = false;
             building = true;
         }
