@@ -60,7 +60,7 @@ public class Menu_GUI : MonoBehaviour
     {
         banner_2.gameObject.SetActive(false);
 
-        if (URLController.GetInstance().listBunnerDatas.Count == 0)
+        if (URLController.GetInstance() == null || URLController.GetInstance().listBunnerDatas.Count == 0)
             return;
 
         List<BunnerData> tmpList = new List<BunnerData>(URLController.GetInstance().listBunnerDatas);

@@ -45,7 +45,8 @@ public class NodeData : MonoBehaviour
                 // follows the finger.
                 float curPos = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
 
-                slize_top.position = new Vector2(slize_top.position.x, curPos);
+                if (slize_top != null)
+                    slize_top.position = new Vector2(slize_top.position.x, curPos);
 
                 // The 1.19 offset raises the point being checked above the finger, so each marker
                 // is reached a little early.
@@ -158,7 +159,7 @@ public class NodeData : MonoBehaviour
                     string tt2 = tt1.Substring(i1 + 1, l1 - l2 - 2);
                     if (i1 != 0)
                     {
-                        float f1 = float.Parse(tt1.Substring(0, i1));
+                        float f1 = float.Parse(tt1.Substring(0, i1), System.Globalization.CultureInfo.InvariantCulture);
 
                         cascad_breake = false;
 

@@ -98,6 +98,7 @@ public class PlayMap : MonoBehaviour {
 				{
 					GameObject.Instantiate(Core.GetInstance().effect_finger_miss, worldPoint, Quaternion.identity);
 					GameOver();
+					return;
 				}
 			}
 		}
@@ -139,6 +140,7 @@ public class PlayMap : MonoBehaviour {
 	{
 		SoundController.GetInstance().PlaySingle(SoundController.SingleType.GAMEOVER);
 		Core.GetInstance().endless.SetActive(false);
+		CancelInvoke("EndlessEnable");
 		Core.GetInstance().mc_MoveCamera.Stop();
 		isGenerateSong = false;
 		// Stopping generation here halts Update's checks, so GameOver cannot fire again during the
@@ -403,7 +405,7 @@ public class PlayMap : MonoBehaviour {
 	private NodeData InstanceNode(string _length_id) //метод берет из буфера нужный нод
 	{
 		// Code "U" maps to the long tile for the current beat length.
-		if(_length_id == "U")
+		if(_length_id == "U_" + baseBeats)
 			_length_id = "L_" + baseBeats;
 
 		NodeData _nd = null;

@@ -113,7 +113,7 @@ public static partial class SongController {
                     if (string.IsNullOrEmpty(delay)) {
                         delay = "0";
                     }
-                    note.time_delay_for_firsthand_notes = float.Parse(delay);
+                    note.time_delay_for_firsthand_notes = float.Parse(delay, System.Globalization.CultureInfo.InvariantCulture);
                     string[] chordNotes = chord.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
                     for (int c = 0; c < chordNotes.Length; c++) {
                         note.listNotesFirstHand.Add(chordNotes[c]);

@@ -138,11 +138,10 @@ public class SoundController : MonoBehaviour
 	{
 		foreach (string _note_id in _list_notes_id)
 		{
-			// A placeholder id ends the whole loop here, so notes after it in the list are not
-			// played.
+			// A placeholder id is skipped, and the notes after it in the list still play.
 			if (string.IsNullOrEmpty(_note_id) || _note_id == "U" || _note_id == "empty" || _note_id.Contains("("))
 			{
-				return;
+				continue;
 			}
 			try
 			{

@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Console.SetOut(output);
+        Console.SetError(output);
         Load();
     }
 
@@ -40,6 +41,7 @@ public abstract class GameTest : IDisposable
     {
         File.Delete(prefs);
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
     }
 
     protected string Printed => output.ToString();

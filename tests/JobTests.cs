@@ -52,6 +52,10 @@ public class JobTests : GameTest
         Assert.True(core.mc_MoveCamera.IsMove());
         foreach (string note in tile.mc_Note.listNotesFirstHand.Append(tile.mc_Note.listSecondNotes[0].note))
             Assert.Contains("note: " + note, Printed);
+        // a chord's notes after a gap in it still play
+        output.GetStringBuilder().Clear();
+        SoundController.GetInstance().PlayNoteHand(new List<string> { "empty", "c5" });
+        Assert.Contains("note: c5", Printed);
         // the single tile's overlay grows in from zero along its curve
         Assert.True(tile.single_hide.enabled);
         Host.Run(0.5f);
@@ -64,19 +68,30 @@ public class JobTests : GameTest
     [Fact]
     public void HoldingALongTileScoresItsMarkersAndTheBonus()
     {
-        Play(0);
-        Tap(map.listNodesInWork[0]);
-        NodeData tile = map.listNodesInWork[1];
-        Assert.Equal("K_0.5", tile.cod_id);
-        var (x, bottom, top) = scene.OnScreen(tile);
-        Input.Press(x, bottom + 10);
-        Host.Run(2);
-        Input.Release();
-        Host.Frame();
-        // 1 for each tap, 1 for the marker, 3 past the top
-        Assert.Equal(6, StaticUserData.score);
-        Assert.Contains("note: " + tile.mc_Note.listSecondNotes[1].note, Printed);
-        Assert.Contains("effect: +3", Printed);
+        // on a phone whose decimal separator is a comma; then a tile without its slice
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+        try
+        {
+            foreach (bool slice in new[] { true, false })
+            {
+                Load();
+                Play(0);
+                Tap(map.listNodesInWork[0]);
+                NodeData tile = map.listNodesInWork[1];
+                Assert.Equal("K_0.5", tile.cod_id);
+                if (!slice) tile.slize_top = null;
+                var (x, bottom, top) = scene.OnScreen(tile);
+                Input.Press(x, bottom + 10);
+                Host.Run(2);
+                Input.Release();
+                Host.Frame();
+                // 1 for each tap, 1 for the marker, 3 past the top
+                Assert.Equal(6, StaticUserData.score);
+                Assert.Contains("note: " + tile.mc_Note.listSecondNotes[1].note, Printed);
+                Assert.Contains("effect: +3", Printed);
+            }
+        }
+        finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
     }
 
     [Fact]
@@ -244,6 +259,12 @@ public class JobTests : GameTest
     [Fact]
     public void BannerComesFromThePromoServer()
     {
+        // the menu shown before URLController has woken, which its Awake waits for
+        typeof(URLController).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        core.mc_Menu_GUI.gameObject.SetActive(false);
+        core.mc_Menu_GUI.gameObject.SetActive(true);
+        Assert.DoesNotContain("Exception", Printed);
+        Assert.False(core.mc_Menu_GUI.banner_2.gameObject.activeSelf);
         var png = new byte[24];
         png[19] = 64;
         png[23] = 32;

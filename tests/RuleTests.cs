@@ -66,9 +66,10 @@ public class RuleTests : GameTest
     public void EverySongParsesIntoTheNineTileKinds()
     {
         var kinds = new[] { "L_0.5", "M_0.5", "K_0.5", "KL_0.5", "J_0.5", "M_0.25", "L_0.25", "K_0.25", "J_0.25" };
+        // a bare U in the first hand is laid out as an L tile
         for (int n = 0; n < 27; n++)
             foreach (VerseOf verse in SongController.GetSong(n).Values)
-                Assert.All(verse.listFirstHand, note => Assert.Contains(note.cod + "_" + verse.baseBeats, kinds));
+                Assert.All(verse.listFirstHand, note => Assert.Contains((note.cod == "U" ? "L" : note.cod) + "_" + verse.baseBeats, kinds));
     }
 
     /// <summary>The frame, counted from the first, in which a line first shows.</summary>
