@@ -223,8 +223,8 @@ namespace UnityEngine
             }
             foreach (var inv in invokes.Where(i => i.time <= Time.time).ToList())
             {
-                invokes.Remove(inv);
-                if (!inv.target.destroyed) Call(inv.target, inv.method);
+                // one cancelled by an earlier invoke of this frame is gone from the list and does not run
+                if (invokes.Remove(inv) && !inv.target.destroyed) Call(inv.target, inv.method);
             }
             foreach (MonoBehaviour b in Running()) if (b.started) Call(b, "LateUpdate");
             foreach (Object o in toDestroy.ToList())
