@@ -79,9 +79,7 @@ public class Menu_GUI : MonoBehaviour
     /// </summary>
     public void ClickToAds(int _id)
     {
-        string url = string.Empty;
-
-        url = bunner_url_2;
+        string url = bunner_url_2;
 
         SA.Common.Pattern.Singleton<AndroidGoogleAnalytics>.Instance.SendEvent("Events", "Bunner_btn", url);
         Application.OpenURL(url);

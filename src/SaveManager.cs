@@ -79,7 +79,7 @@ public class SaveManager : MonoBehaviour {
 		{
 			// The format written here must stay the same as the one parsed at load time, including
 			// "^" after every record.
-			songs_data += string.Empty + listSongItems[i].songName.text + "," + listSongItems[i].songDesc.text + "," + listSongItems[i].count_open_stars + "," + listSongItems[i].isOpen.ToString();
+			songs_data += listSongItems[i].songName.text + "," + listSongItems[i].songDesc.text + "," + listSongItems[i].count_open_stars + "," + listSongItems[i].isOpen.ToString();
 			songs_data += "^";
 		}
 		

@@ -63,17 +63,17 @@ public class SongItem : MonoBehaviour
 	{
 		if (isOpen)
 		{
-			left_block_active.SetActive(value: true);
-			left_block_passive.SetActive(value: false);
-			play_btn.SetActive(value: true);
-			buy_btn.SetActive(value: false);
+			left_block_active.SetActive(true);
+			left_block_passive.SetActive(false);
+			play_btn.SetActive(true);
+			buy_btn.SetActive(false);
 		}
 		else
 		{
-			left_block_active.SetActive(value: false);
-			left_block_passive.SetActive(value: true);
-			play_btn.SetActive(value: false);
-			buy_btn.SetActive(value: true);
+			left_block_active.SetActive(false);
+			left_block_passive.SetActive(true);
+			play_btn.SetActive(false);
+			buy_btn.SetActive(true);
 		}
 	}
 }

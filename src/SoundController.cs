@@ -74,11 +74,11 @@ public class SoundController : MonoBehaviour
 		{
 			yield return null;
 		}
-		foreach (string listNotesName in listNotesNames)
+		foreach (string noteName in listNotesNames)
 		{
 			// Add throws on a duplicate name, which ends the coroutine and leaves later notes
 			// unregistered.
-			mapNotesNameAtId.Add(listNotesName, AudioCenter.loadSound(listNotesName));
+			mapNotesNameAtId.Add(noteName, AudioCenter.loadSound(noteName));
 		}
 	}
 

@@ -7,6 +7,6 @@ public class StarDisable : MonoBehaviour
 {
 	public void StarDeactive()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 }

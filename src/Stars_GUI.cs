@@ -33,15 +33,15 @@ public class Stars_GUI : MonoBehaviour
 		count_stars++;
 		if (count_stars >= 1)
 		{
-			star_1.SetActive(value: true);
+			star_1.SetActive(true);
 		}
 		if (count_stars >= 2)
 		{
-			star_2.SetActive(value: true);
+			star_2.SetActive(true);
 		}
 		if (count_stars == 3)
 		{
-			star_3.SetActive(value: true);
+			star_3.SetActive(true);
 		}
 		// Only a higher count is saved, so a replay never lowers a song's best.
 		if (Core.GetInstance().mc_Menu_GUI.listSongItems[Core.GetInstance().current_song_id].count_open_stars < count_stars)

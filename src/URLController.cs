@@ -75,8 +75,8 @@ public class URLController : MonoBehaviour
 		}
 		// Each line is "app_id^version^os^icon_url^game_url"; only lines with exactly five fields
 		// that match this app and OS become banners.
-		string[] lines = www.text.Split(new string[1] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
-		string[] separator = new string[1] { "^" };
+		string[] lines = www.text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] separator = new string[] { "^" };
 		foreach (string line in lines)
 		{
 			// RemoveEmptyEntries drops empty fields, so a line with a blank field has fewer than
@@ -102,12 +102,12 @@ public class URLController : MonoBehaviour
 		yield return www;
 		if (string.IsNullOrEmpty(www.error))
 		{
-			foreach (BunnerData listBunnerData in listBunnerDatas)
+			foreach (BunnerData bunnerData in listBunnerDatas)
 			{
 				// Every banner sharing this icon URL gets the same sprite.
-				if (listBunnerData.icon_url == _url)
+				if (bunnerData.icon_url == _url)
 				{
-					listBunnerData.icon_sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0f, 0f));
+					bunnerData.icon_sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0f, 0f));
 				}
 			}
 		}
@@ -120,10 +120,8 @@ public class URLController : MonoBehaviour
 
 	private string URLAntiCacheRandomizer(string url)
 	{
-		string text = string.Empty;
 		// Appends two random numbers, for example 3456789 and 120 give "?p=3456789120", so caches
 		// see a new URL.
-		text += Random.Range(1000000, 8000000);
-		return url + "?p=" + (text += Random.Range(10, 8000));
+		return url + "?p=" + Random.Range(1000000, 8000000) + Random.Range(10, 8000);
 	}
 }
