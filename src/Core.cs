@@ -157,9 +157,9 @@ public class Core : MonoBehaviour
             PlayAfterFinishAnim();
     }
 
-    public void Play_btn(int _mode_index)
+    public void Play_btn(int _song_id)
     {
-        current_song_id = _mode_index;
+        current_song_id = _song_id;
         FaderHide();
     }
 
@@ -240,23 +240,23 @@ public class Core : MonoBehaviour
 
 
     //Stor
-    public void StoreBuy(int _buyRotation)
+    public void StoreBuy(int _id_item)
     {
         // Buys only when the id matches and the total covers the price. If the total is short,
         // nothing is bought, but the scores are still redrawn and the song data is still saved.
         foreach (StoreData tmpData in listStoreDatas)
         {
-            if (tmpData.id_item == _buyRotation)
+            if (tmpData.id_item == _id_item)
             {
                 if (StaticUserData.total_score >= tmpData.price_item)
                 {
                     StaticUserData.total_score -= tmpData.price_item;
                     // The store id doubles as an index into listSongItems, so both lists must use
                     // the same numbering.
-                    SongItem tt1 = mc_Menu_GUI.listSongItems[_buyRotation];
-                    tt1.isOpen = true;
-                    tt1.InitStars(0);
-                    tt1.UpdateOpenStatus();
+                    SongItem song = mc_Menu_GUI.listSongItems[_id_item];
+                    song.isOpen = true;
+                    song.InitStars(0);
+                    song.UpdateOpenStatus();
 
                     break;
                 }

@@ -18,8 +18,8 @@ public class Menu_GUI : MonoBehaviour
     {
         for (int i = 0; i < listSongItems.Count; i++)
         {
-            SongItem tmpSongs = listSongItems[i];
-            tmpSongs.InitStars(tmpSongs.count_open_stars);
+            SongItem song = listSongItems[i];
+            song.InitStars(song.count_open_stars);
         }
 
         Core.GetInstance().UpdateScores();

@@ -33,21 +33,21 @@ public class MoveCamera : MonoBehaviour
 
             // Behind-distance before a note is taken off: 7 by default, 9 for K_0.5 and 15 for
             // J_0.5 or KL_0.5.
-            float tmp_dist = 7f;
-            string tmpS = Core.GetInstance().mc_PlayMap.listNodesInWork[0].cod_id;
-            if (tmpS == "K_0.5")
+            float behind_distance = 7f;
+            string cod_id = Core.GetInstance().mc_PlayMap.listNodesInWork[0].cod_id;
+            if (cod_id == "K_0.5")
             {
-                tmp_dist = 9;
+                behind_distance = 9;
             }
             else
-                if (tmpS == "J_0.5" || tmpS == "KL_0.5")
+                if (cod_id == "J_0.5" || cod_id == "KL_0.5")
             {
-                tmp_dist = 15;
+                behind_distance = 15;
             }
 
             // For example, with the camera at y=20 and a J_0.5 note at y=4, the gap of 16 is more
             // than 15, so the note is moved up.
-            if ((tr.position.y - Core.GetInstance().mc_PlayMap.listNodesInWork[0].tr.position.y) > tmp_dist)
+            if ((tr.position.y - Core.GetInstance().mc_PlayMap.listNodesInWork[0].tr.position.y) > behind_distance)
             {
                 Core.GetInstance().mc_PlayMap.MoveUpNode(null);
             }
@@ -83,7 +83,7 @@ public class MoveCamera : MonoBehaviour
         speed_beats = _spd;
     }
 
-    public float GEtSpeedBeats()
+    public float GetSpeedBeats()
     {
         return speed_beats;
     }

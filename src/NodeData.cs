@@ -143,31 +143,26 @@ public class NodeData : MonoBehaviour
             // A first second-hand note written as "delay(notes)", for example "0.1(a.b)", plays a
             // timed cascade of the notes inside. With no delay before "(" the inner text plays at
             // once.
-            string tt1 = mc_Note.listSecondNotes[0].note;
-            if (tt1.Contains("("))
+            string firstNote = mc_Note.listSecondNotes[0].note;
+            if (firstNote.Contains("("))
             {
-                int i1 = tt1.IndexOf("(");
-                if (i1 != -1)
+                int open = firstNote.IndexOf("(");
+                if (open != -1)
                 {
-                    int i2 = tt1.IndexOf(")", i1);
+                    int close = firstNote.IndexOf(")", open);
 
-                    // l1 - l2 - 2 works out to i2 - i1 - 1, which is the length of the text
-                    // between the brackets.
-                    int l1 = tt1.Length - i1 + 1;
-                    int l2 = tt1.Length - i2;
-
-                    string tt2 = tt1.Substring(i1 + 1, l1 - l2 - 2);
-                    if (i1 != 0)
+                    string notes = firstNote.Substring(open + 1, close - open - 1);
+                    if (open != 0)
                     {
-                        float f1 = float.Parse(tt1.Substring(0, i1), System.Globalization.CultureInfo.InvariantCulture);
+                        float delay = float.Parse(firstNote.Substring(0, open), System.Globalization.CultureInfo.InvariantCulture);
 
                         cascad_breake = false;
 
-                        StartCoroutine(PlayCascadSecondHend(tt2, f1));
+                        StartCoroutine(PlayCascadSecondHend(notes, delay));
                     }
                     else
                     {
-                        SoundController.GetInstance().PlayNoteSecondHand(tt2);
+                        SoundController.GetInstance().PlayNoteSecondHand(notes);
                     }
                 }
             }
@@ -195,14 +190,14 @@ public class NodeData : MonoBehaviour
     {
         if (Core.GetInstance().mc_PlayMap.isArcadaMode)
         {
-            float d1 = Core.GetInstance().mc_MoveCamera.GEtSpeedBeats();
-            float d2 = Core.GetInstance().mc_PlayMap.GetAccelerator();
-            // The delay is cut by the accelerator's share of the speed: d5 = timer * d2 / d1. For
-            // example, speed 10 and accelerator 2 turn a 0.5 s delay into 0.4 s.
-            float d3 = (d1 + d2) * 100 / d1;
-            float d4 = d3 - 100;
-            float d5 = _timer * d4 / 100;
-            _timer -= d5;
+            float speed = Core.GetInstance().mc_MoveCamera.GetSpeedBeats();
+            float accelerator = Core.GetInstance().mc_PlayMap.GetAccelerator();
+            // The delay is cut by the accelerator's share of the speed: cut = timer * accelerator
+            // / speed. For example, speed 10 and accelerator 2 turn a 0.5 s delay into 0.4 s.
+            float speedPercent = (speed + accelerator) * 100 / speed;
+            float extraPercent = speedPercent - 100;
+            float cut = _timer * extraPercent / 100;
+            _timer -= cut;
         }
 
         // Groups split by ":" play together, one wait after each group; without ":" each note
@@ -243,12 +238,12 @@ public class NodeData : MonoBehaviour
     {
         if (Core.GetInstance().mc_PlayMap.isArcadaMode)
         {
-            float d1 = Core.GetInstance().mc_MoveCamera.GEtSpeedBeats();
-            float d2 = Core.GetInstance().mc_PlayMap.GetAccelerator();
-            float d3 = (d1 + d2) * 100 / d1;
-            float d4 = d3 - 100;
-            float d5 = _timer * d4 / 100;
-            _timer -= d5;
+            float speed = Core.GetInstance().mc_MoveCamera.GetSpeedBeats();
+            float accelerator = Core.GetInstance().mc_PlayMap.GetAccelerator();
+            float speedPercent = (speed + accelerator) * 100 / speed;
+            float extraPercent = speedPercent - 100;
+            float cut = _timer * extraPercent / 100;
+            _timer -= cut;
         }
 
         for (int i = 0; i < _list_notes_id.Count; i++)

@@ -44,15 +44,15 @@ public class SaveManager : MonoBehaviour {
 			stringSeparators = new string[] {","};
 			// Each record is name,description,stars,isOpen. A comma inside a name would shift the
 			// fields, and RemoveEmptyEntries drops empty fields.
-			string[] ssB = songs_datas[i].Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
+			string[] fields = songs_datas[i].Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
 			
 			// Records are matched to listSongItems by index, so the saved order must match the
 			// menu order.
 			SongItem song = Core.GetInstance().mc_Menu_GUI.listSongItems[i];
-			song.songName.text = ssB[0];
-			song.songDesc.text = ssB[1];
-			song.isOpen = bool.Parse(ssB[3]);
-			song.InitStars(int.Parse(ssB[2]));
+			song.songName.text = fields[0];
+			song.songDesc.text = fields[1];
+			song.isOpen = bool.Parse(fields[3]);
+			song.InitStars(int.Parse(fields[2]));
 			song.UpdateOpenStatus();
 		}
 	}

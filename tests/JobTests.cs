@@ -148,8 +148,8 @@ public class JobTests : GameTest
         Assert.True(PlayUntil(() => core.endless.activeSelf, 6));
         Assert.Equal(10, map.listNodesInWork.Count);
         Assert.True(PlayUntil(() => !core.endless.activeSelf, 1.2f));
-        float speed = core.mc_MoveCamera.GEtSpeedBeats();
-        Assert.True(PlayUntil(() => core.mc_MoveCamera.GEtSpeedBeats() > speed, 5));
+        float speed = core.mc_MoveCamera.GetSpeedBeats();
+        Assert.True(PlayUntil(() => core.mc_MoveCamera.GetSpeedBeats() > speed, 5));
     }
 
     [Fact]
