@@ -24,10 +24,10 @@ public class SecondHandNote
 
 public class Note
 {
-	public string cod;
 	/// <summary>
 	/// Each Note's cod and the verse's baseBeats together select the tile pool key.
 	/// </summary>
+	public string cod;
 	public float time_delay_for_firsthand_notes;
 	public List<string> listNotesFirstHand = new List<string>();
 	public List<SecondHandNote> listSecondNotes = new List<SecondHandNote>();
