@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on.</summary>
+/// <summary>The rules that the features rest on.</summary>
 public class RuleTests : GameTest
 {
     static string[] Second(Note n) => n.listSecondNotes.Select(s => s.note).ToArray();

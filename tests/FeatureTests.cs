@@ -8,8 +8,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test for each job of the game, driven through the scene's frames, touches and buttons.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each feature of the game, driven through the scene's frames, touches and buttons.</summary>
+public class FeatureTests : GameTest
 {
     [Fact]
     public void StartShowsTheMenuAndSchedulesReminders()
