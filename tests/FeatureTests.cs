@@ -24,9 +24,10 @@ public class FeatureTests : GameTest
         Assert.Equal(5, Printed.Split('\n').Count(l => l.StartsWith("reminder #") && l.Contains("Piano Tab 2: ") && !l.Any(c => c >= 'А' && c <= 'я')));
         Assert.Equal("60 fps", scene.fps.text);
 
+        CultureInfo machine = CultureInfo.CurrentUICulture;
         CultureInfo.CurrentUICulture = new CultureInfo("uk");
         try { Load(); }
-        finally { CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture; }
+        finally { CultureInfo.CurrentUICulture = machine; }
         Assert.Equal(5, Printed.Split('\n').Count(l => l.StartsWith("reminder #") && l.Any(c => c >= 'А' && c <= 'я')));
     }
 
@@ -69,6 +70,7 @@ public class FeatureTests : GameTest
     public void HoldingALongTileScoresItsMarkersAndTheBonus()
     {
         // on a phone whose decimal separator is a comma; then a tile without its slice
+        CultureInfo machine = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
         try
         {
@@ -91,7 +93,7 @@ public class FeatureTests : GameTest
                 Assert.Contains("effect: +3", Printed);
             }
         }
-        finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+        finally { CultureInfo.CurrentCulture = machine; }
     }
 
     [Fact]
